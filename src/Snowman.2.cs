@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Snowman : Enemy
+public partial class Snowman : Enemy
 {
   public GameObject bulletPrefab;  // 雪玉のプレハブ。Editor で手動で設定する。
 

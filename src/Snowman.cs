@@ -1,5 +1,5 @@
 using UnityEngine;
 
-public class Snowman : Enemy {
+public partial class Snowman : Enemy {
 
 }
