@@ -130,13 +130,14 @@ namespace UnityEngine
                 .Select(c => (collider: c, body: c.attachedRigidbody, center: c.transform.position, radius: c.radius * Mathf.Abs(c.transform.localScale.x)))
                 .ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
+            // Only pairs with a body can touch, so each shape with a body is paired with every other.
             for (var i = 0; i < shapes.Count; i++)
             {
-                for (var j = i + 1; j < shapes.Count; j++)
+                for (var j = 0; j < shapes.Count && shapes[i].body != null; j++)
                 {
                     var a = shapes[i];
                     var b = shapes[j];
-                    if ((a.body == null && b.body == null) || ReferenceEquals(a.body, b.body) || GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer))
+                    if ((b.body != null && j <= i) || ReferenceEquals(a.body, b.body) || GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer))
                     {
                         continue;
                     }
