@@ -15,6 +15,7 @@ public static class Program
     {
         Scenes.Register();
         Host.LoadScene(Scene.SceneName.Title.ToString());
+        Host.Frame();
         var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         string line;
         while (!Host.QuitRequested && (line = input.ReadLine()) != null)

@@ -125,19 +125,20 @@ namespace UnityEngine
                 body.Integrate(Time.deltaTime);
             }
 
+            // Sorted by left edge, so each shape meets only those that start before it ends.
             var shapes = live.SelectMany(o => o.components.OfType<CircleCollider2D>())
                 .Where(c => c.enabled)
                 .Select(c => (collider: c, body: c.attachedRigidbody, center: c.transform.position, radius: c.radius * Mathf.Abs(c.transform.localScale.x)))
+                .OrderBy(shape => shape.center.x - shape.radius)
                 .ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
-            // Only pairs with a body can touch, so each shape with a body is paired with every other.
             for (var i = 0; i < shapes.Count; i++)
             {
-                for (var j = 0; j < shapes.Count && shapes[i].body != null; j++)
+                for (var j = i + 1; j < shapes.Count && shapes[j].center.x - shapes[j].radius < shapes[i].center.x + shapes[i].radius; j++)
                 {
                     var a = shapes[i];
                     var b = shapes[j];
-                    if ((b.body != null && j <= i) || ReferenceEquals(a.body, b.body) || GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer))
+                    if ((a.body == null && b.body == null) || ReferenceEquals(a.body, b.body) || GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer))
                     {
                         continue;
                     }
@@ -149,7 +150,7 @@ namespace UnityEngine
                     }
                     var pair = (a.collider, b.collider);
                     touching.Add(pair);
-                    var first = !contacts.Contains(pair);
+                    var first = !contacts.Contains(pair) && !contacts.Contains((b.collider, a.collider));
                     if (a.collider.isTrigger || b.collider.isTrigger)
                     {
                         if (first)
