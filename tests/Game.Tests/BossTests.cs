@@ -5,22 +5,10 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    static BossStageController PlayUntilGo(string scenario)
-    {
-        Play(scenario);
-        Assert.True(ClickUntil(() => Find<BossStageController>()?.MoveEnabled == true, 10));
-        return Find<BossStageController>();
-    }
-
-    static List<GameObject> Clones(string name)
-    {
-        return Host.Objects.Where(o => o.name == name + "(Clone)").ToList();
-    }
-
     [Fact]
     public void BeatingTheBossRecordsTheStageAndShowsTheResult()
     {
-        var controller = PlayUntilGo("boss1");
+        var controller = PlayUntilGo<BossStageController>("boss1");
         var ghost = Find<BossGhost>();
         var bossLife = Find<BossLife>();
         ghost.HitPoint = 10;
@@ -51,7 +39,7 @@ public class BossTests : GameTest
     [Fact]
     public void LosingAllLifeToThePunpkinsHandIsGameOver()
     {
-        PlayUntilGo("boss3");
+        PlayUntilGo<BossStageController>("boss3");
         var life = Find<PlayerLife>();
         life.Value = 3;
         var ship = Find<PlayerShip>();

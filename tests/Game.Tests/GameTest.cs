@@ -45,6 +45,19 @@ public abstract class GameTest : IDisposable
         Load(Scene.SceneName.Stage);
     }
 
+    /// <summary>Plays a stage through its messages until READY/GO has enabled the ship.</summary>
+    protected static T PlayUntilGo<T>(string scenario) where T : MonoBehaviour, IStageController
+    {
+        Play(scenario);
+        Assert.True(ClickUntil(() => Find<T>()?.MoveEnabled == true, 10));
+        return Find<T>();
+    }
+
+    protected static List<GameObject> Clones(string name)
+    {
+        return Host.Objects.Where(o => o.name == name + "(Clone)").ToList();
+    }
+
     protected static string SceneName
     {
         get { return Scene.CurrentName; }

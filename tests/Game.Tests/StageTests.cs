@@ -7,19 +7,6 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-    /// <summary>Plays a normal stage through its messages until READY/GO has enabled the ship.</summary>
-    static NormalStageController PlayUntilGo(string scenario)
-    {
-        Play(scenario);
-        Assert.True(ClickUntil(() => Find<NormalStageController>()?.MoveEnabled == true, 10));
-        return Find<NormalStageController>();
-    }
-
-    static List<GameObject> Clones(string name)
-    {
-        return Host.Objects.Where(o => o.name == name + "(Clone)").ToList();
-    }
-
     [Fact]
     public void ThePrologueWaitsForEachClickThenPlaysTheNextScenario()
     {
@@ -66,7 +53,7 @@ public class StageTests : GameTest
     [Fact]
     public void AStageIsClearedByTouchingTheGoalSlowly()
     {
-        var controller = PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         Assert.Contains("10", ShownTexts());
         var ship = Find<PlayerShip>();
         var body = ship.GetComponent<Rigidbody2D>();
@@ -95,7 +82,7 @@ public class StageTests : GameTest
     [Fact]
     public void TimeIsHighlightedAt20SecondsAndRunningOutIsGameOver()
     {
-        PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         var leftTime = Find<LeftTime>();
         leftTime.Seconds = 20.5f;
         Assert.NotEqual(Color.red, leftTime.timeText.color);
@@ -109,7 +96,7 @@ public class StageTests : GameTest
     [Fact]
     public void AtMostSixMissilesFlyAndAKillIsCounted()
     {
-        PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         for (int i = 0; i < 8; i++)
         {
             Click();
@@ -131,7 +118,7 @@ public class StageTests : GameTest
     [Fact]
     public void BulletsCostOneLifeSpikesThreeAndAHitGivesThreeSecondsOfCover()
     {
-        PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         var ship = Find<PlayerShip>();
         var life = Find<PlayerLife>();
         var bulletPrefab = Find<EnemyPrefabs>().punpkinPrefab.GetComponent<Punpkin>().bulletPrefab;
@@ -254,7 +241,7 @@ public class StageTests : GameTest
     [Fact]
     public void LeavingTheMapForASecondPlaysTheFreedomEnding()
     {
-        PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         Find<PlayerShip>().transform.position = new Vector3(-8, 0.5f, 0);
         Host.Run(0.9f);
         Assert.Equal("stage1", DataHolder.ScenarioName);
@@ -265,7 +252,7 @@ public class StageTests : GameTest
     [Fact]
     public void EscapeGoesBackToTitle()
     {
-        PlayUntilGo("stage1");
+        PlayUntilGo<NormalStageController>("stage1");
         PressKey(KeyCode.Escape);
         Assert.Equal("Title", SceneName);
     }
