@@ -26,11 +26,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out var value) ? value : 0f;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { length = 1f };
