@@ -263,11 +263,6 @@ namespace UnityEngine
             position = worldPosition;
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Transform GetChild(int index)
         {
             return children[index];
