@@ -41,7 +41,8 @@ public class AimBar : MonoBehaviour {
 		// Angle points from the target toward this object; Degree adds 180 so callers get the
 		// direction toward the target.
 		float degree = Mathf.Atan2(transform.position.y - target.y, transform.position.x - target.x) * Mathf.Rad2Deg;
-		float deltaDegree = degree - actualDegree;
+		// Wrapped to -180..180 so the bar turns the short way across the seam behind it.
+		float deltaDegree = Mathf.DeltaAngle(actualDegree, degree);
 		// Turning is limited to AimDegreeVelocity degrees per second, e.g. 2 deg/s at 60 fps moves
 		// about 0.033 degrees a frame.
 		float actualDeltaDegree = Mathf.Clamp(deltaDegree, -AimDegreeVelocity * Time.deltaTime, AimDegreeVelocity * Time.deltaTime);

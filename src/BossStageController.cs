@@ -12,11 +12,10 @@ public class BossStageController : MonoBehaviour, IStageController
     public bool MoveEnabled { get; set; }
     public bool AttackEnabled { get; set; }
     /// <summary>
-    /// Write-only; any assignment, even false, freezes the ship at its current position for the
-    /// rest of the stage.
+    /// Write-only; true holds the ship at its current position until false is set.
     /// </summary>
     public bool HoldPlayerShipPosition { set {
-            isHoldingPosition = true;
+            isHoldingPosition = value;
             targetPlayerPosition = playerShip.transform.position;
         } }
 

@@ -56,6 +56,7 @@ public class GameOverController : MonoBehaviour
 
   public void YesButtonPressed()
   {
+    if (state == State.Decided) return;
     downImage.SetActive(false);
     fightImage.SetActive(true);
     // Blocks Update from starting GiveUp while Continue is running.
@@ -66,6 +67,7 @@ public class GameOverController : MonoBehaviour
 
   public void NoButtonPressed()
   {
+    if (state == State.Decided) return;
     UpdateCountDownValue(0f);
     state = State.Decided;
 

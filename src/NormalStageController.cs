@@ -8,7 +8,7 @@ public class NormalStageController : MonoBehaviour, IStageController
     public bool MoveEnabled { get; set; }
     public bool AttackEnabled { get; set; }
     public bool HoldPlayerShipPosition { set {
-            isHoldingPosition = true;
+            isHoldingPosition = value;
             targetPlayerPosition = playerShip.transform.position;
         } }
 

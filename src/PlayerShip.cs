@@ -126,9 +126,8 @@ public class PlayerShip : MonoBehaviour
 
     public void NortifyDamage()
     {
-        // A hit while blinking does nothing; a hit during ForceInvulnerable replaces it with the 3
-        // s timer.
-        if (state == State.Invulnerable)
+        // A hit while blinking or forced invulnerable does nothing.
+        if (state != State.Normal)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -446,14 +447,13 @@ public class ScenarioPlayer : MonoBehaviour
 
     int ParseInt(string token)
     {
-        // int.Parse and float.Parse use the current culture's number format and throw on text they
-        // cannot read.
-        return int.Parse(token);
+        // Scenario files write numbers the same way on every locale; unreadable text throws.
+        return int.Parse(token, CultureInfo.InvariantCulture);
     }
 
     float ParseFloat(string token)
     {
-        return float.Parse(token);
+        return float.Parse(token, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -576,11 +576,16 @@ public class ScenarioPlayer : MonoBehaviour
             var name = ParseString(tokens[4]);
 
             // フェードインにかかる秒数
-            var fadeSeconds = tokens.Count >= 6 ? float.Parse(tokens[5]) : 0;
+            var fadeSeconds = tokens.Count >= 6 ? ParseFloat(tokens[5]) : 0;
             // 指定した位置に画像を生成
             var image = Instantiate(scenarioCharacterPrefabs.Prefab(name), new Vector3(worldX, worldY, 0), Quaternion.identity);
             yield return StartCoroutine(FadeInImage(image.GetComponent<SpriteRenderer>(), fadeSeconds));
-            // The tag is registered only after the fade-in has finished.
+            // The tag is registered only after the fade-in has finished; an image shown earlier
+            // under the same tag is replaced.
+            if (tagImages.ContainsKey(tag))
+            {
+                Destroy(tagImages[tag]);
+            }
             tagImages[tag] = image;
         }
     }
@@ -590,7 +595,7 @@ public class ScenarioPlayer : MonoBehaviour
         // 消すタグ名を設定
         var imageTag = tokens.Count >= 2 ? ParseString(tokens[1]) : string.Empty;
         // フェードアウトにかかる秒数
-        var fadeOutSeconds = tokens.Count >= 3 ? float.Parse(tokens[2]) : 0;
+        var fadeOutSeconds = tokens.Count >= 3 ? ParseFloat(tokens[2]) : 0;
         if (string.IsNullOrEmpty(imageTag))
         {
             // タグ無しの場合、表示している全ての画像を消す

@@ -152,7 +152,8 @@ public class Stage : MonoBehaviour
                     float y = (row + zeroY) * 0.5f;
                     if (isBossStage)
                     {
-                        if (mapObject >= MapObject.EnemyFirst && mapObject <= MapObject.EnemyLast)
+                        // Jar has no boss variant and stays a jar.
+                        if (mapObject >= MapObject.Ghost && mapObject <= MapObject.Skeleton)
                             mapObject = (MapObject)((byte)mapObject + MapObject.BossGhost - MapObject.Ghost);
                     }
                     // Enemies are raised a quarter unit (half a cell) above the cell centre; Start

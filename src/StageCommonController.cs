@@ -104,8 +104,8 @@ public class StageCommonController : MonoBehaviour
                 break;
         }
         // Mouse state is read after the switch, so a new press takes effect for thrust on the next
-        // frame.
-        if (Input.GetMouseButtonDown(0))
+        // frame. A tap also arrives as a simulated mouse press; the touch loop below handles it.
+        if (Input.touchCount == 0 && Input.GetMouseButtonDown(0))
         {
             cursorState = CursorState.Pressing;
             holdingElapsed = 0;

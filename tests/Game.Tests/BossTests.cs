@@ -37,6 +37,17 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void ABossMapKeepsItsJarsAsJars()
+    {
+        Play("boss1");
+        var controller = Host.Objects.Select(o => o.GetComponent<BossStageController>()).Single(c => c != null);
+        controller.stageTextures[0] = Resources.Load("Maps/normal1") as Texture2D;
+        Assert.True(RunUntil(() => Find<PlayerShip>() != null, 1));
+        Assert.Equal(3, FindAll<Jar>().Count);
+        Assert.Equal(2, FindAll<BossGhost>().Count);
+    }
+
+    [Fact]
     public void LosingAllLifeToThePunpkinsHandIsGameOver()
     {
         PlayUntilGo<BossStageController>("boss3");
@@ -112,6 +123,22 @@ public class BossTests : GameTest
         Assert.False(hit.IsControllable);
         Assert.Equal(hitPosition, hit.transform.position);
         Assert.NotEqual(otherPosition, other.transform.position);
+    }
+
+    [Fact]
+    public void TheSnowmansAimTurnsTheShortWayAcrossItsBack()
+    {
+        PlayUntilGo<BossStageController>("boss2");
+        var snowman = Find<BossSnowman>().transform.position;
+        var aimBar = Find<BossSnowman>().GetComponent<AimBar>();
+        var ship = Find<PlayerShip>().transform;
+        ship.position = snowman + new Vector3(3, 0.05f);
+        aimBar.AimDegreeVelocity = 360000;
+        Host.Frame();
+        aimBar.AimDegreeVelocity = 2;
+        ship.position = snowman + new Vector3(3, -0.05f);
+        Host.Run(1.5f);
+        Assert.Equal(0f, Mathf.DeltaAngle(aimBar.Degree, Mathf.Atan2(-0.05f, 3) * Mathf.Rad2Deg), 1);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,6 +24,25 @@ public class StageTests : GameTest
         Assert.True(ClickUntil(() => DataHolder.ScenarioName == "stage1", 10));
         Host.Frame();
         Assert.True(RunUntil(() => Find<NormalStageController>() != null, 1));
+    }
+
+    [Fact]
+    public void ScenarioNumbersReadTheSameWhereACommaIsTheDecimalSign()
+    {
+        var saved = CultureInfo.CurrentCulture;
+        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = ",";
+        culture.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = culture;
+        try
+        {
+            Play("prologue");
+            Assert.True(RunUntil(() => ShownTexts().Contains("エル"), 3));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = saved;
+        }
     }
 
     [Fact]
@@ -77,6 +97,32 @@ public class StageTests : GameTest
         Assert.Equal(5, DataHolder.TotalEnemyCount);
         Assert.InRange(DataHolder.LeftTimeSeconds, 80, 119);
         Assert.True(RunUntil(() => DataHolder.ScenarioName == "boss1", 4));
+    }
+
+    [Fact]
+    public void AHeldShipTakesInputAgainOnceReleased()
+    {
+        var controller = PlayUntilGo<NormalStageController>("stage1");
+        controller.HoldPlayerShipPosition = true;
+        Click();
+        Assert.Empty(FindAll<PlayerMissile>());
+        controller.HoldPlayerShipPosition = false;
+        Click();
+        Assert.Single(FindAll<PlayerMissile>());
+    }
+
+    [Fact]
+    public void ATapFiresOneMissileThoughItAlsoArrivesAsAMousePress()
+    {
+        PlayUntilGo<NormalStageController>("stage1");
+        Host.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
+        Host.Press(640, 360);
+        Host.Frame();
+        Host.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Ended });
+        Host.Release();
+        Host.Frame();
+        Host.SetTouches();
+        Assert.Single(FindAll<PlayerMissile>());
     }
 
     [Fact]
@@ -137,6 +183,12 @@ public class StageTests : GameTest
         ship.transform.position = spike.transform.position;
         Host.Frame();
         Assert.Equal(6, life.Value);
+
+        // Forced cover, as after the goal, outlasts a hit.
+        ship.Invulnerable = true;
+        ship.NortifyDamage();
+        Host.Run(3.1f);
+        Assert.True(ship.IsInvulnerable);
     }
 
     [Fact]
