@@ -130,7 +130,7 @@ public class BossTests : GameTest
     {
         PlayUntilGo<BossStageController>("boss2");
         var snowman = Find<BossSnowman>().transform.position;
-        var aimBar = Find<BossSnowman>().GetComponent<AimBar>();
+        var aimBar = Find<AimBar>();
         var ship = Find<PlayerShip>().transform;
         ship.position = snowman + new Vector3(3, 0.05f);
         aimBar.AimDegreeVelocity = 360000;
