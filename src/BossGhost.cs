@@ -76,7 +76,7 @@ public class BossGhost : Enemy {
 
 	void PlaceChaffs() {
 		for ( int i = 0 ; i < chaffsCount ; ++i ) {
-			GameObject chaffObj = Object.Instantiate(chaffPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject chaffObj = Object.Instantiate(chaffPrefab, transform.position, Quaternion.identity);
 			Chaff chaff = chaffObj.GetComponent<Chaff>();
 			chaffs.Add(chaff);
 		}

@@ -96,7 +96,7 @@ public class BossPunpkin : Enemy {
 			// degrees.
 			var offset = new Vector3((i == 0 ? -0.8f : 0.8f), 0, 0);
 			int rotation = (i == 0 ? 0 : 180);
-			var instance = Instantiate(ArmPrefab, transform.position + offset, Quaternion.AngleAxis(rotation, Vector3.forward)) as GameObject;
+			var instance = Instantiate(ArmPrefab, transform.position + offset, Quaternion.AngleAxis(rotation, Vector3.forward));
 			this.arms.Add(instance.GetComponent<PunpkinArm>());
 		}
 	}

@@ -76,7 +76,7 @@ public class BossSkeleton : Enemy {
 			}
 			break;
 		case State.AppearBoss:
-			GameObject skeletonObj = Instantiate(skeletonPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject skeletonObj = Instantiate(skeletonPrefab, transform.position, Quaternion.identity);
 			skeleton = skeletonObj.GetComponent<Skeleton>();
 			skeleton.stageController = this.stageController;
 			skeleton.removeEffectPrefab = this.removeEffectPrefab;
@@ -105,7 +105,7 @@ public class BossSkeleton : Enemy {
 	void PlaceBone() {
 		float x = Random.Range(-4f, 10f);
 		float y = Random.Range(-4f, 4f);
-		GameObject obj = Instantiate(laserBonePrefab, new Vector3(x, y, 0), Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(laserBonePrefab, new Vector3(x, y, 0), Quaternion.identity);
 		Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
 		body.angularVelocity = BoneRotateVelocity;
 		LaserBone bone = obj.GetComponent<LaserBone>();

@@ -74,7 +74,7 @@ public class BossSnowman : Enemy {
 	}
 
 	void PlaceSnowBall(float x, float y, Vector3 velocity) {
-		GameObject obj = Instantiate(snowBallPrefab, new Vector3(x, y, 0), Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(snowBallPrefab, new Vector3(x, y, 0), Quaternion.identity);
 		bullets.Add(obj);
 		EnemyBullet bullet = obj.GetComponent<EnemyBullet>();
 		bullet.stageController = this.stageController;

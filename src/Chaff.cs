@@ -7,7 +7,7 @@ public class Chaff : MonoBehaviour {
 	private GameObject chaffShield;
 
 	void Start() {
-		chaffShield = Instantiate(chaffShieldPrefab, transform.position, Quaternion.identity) as GameObject;
+		chaffShield = Instantiate(chaffShieldPrefab, transform.position, Quaternion.identity);
 		IsControllable = true;
 	}
 

@@ -190,7 +190,7 @@ public class Enemy : MonoBehaviour {
 	#endregion Collision
 
 	protected GameObject ShootBullet(GameObject playerShip, GameObject bulletPrefab, float bulletSpeed, float bulletTorque) {
-		GameObject bullet = Instantiate(bulletPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject bullet = Instantiate(bulletPrefab, transform.position, Quaternion.identity);
 		EnemyBullet bulletController = bullet.GetComponent<EnemyBullet>();
 		bulletController.stageController = this.stageController;
 		bulletController.removeEffectPrefab = this.removeEffectPrefab;

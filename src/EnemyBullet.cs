@@ -22,7 +22,7 @@ public class EnemyBullet : MonoBehaviour {
 	}
 
 	void RemoveBullet() {
-		GameObject effect = Instantiate(removeEffectPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject effect = Instantiate(removeEffectPrefab, transform.position, Quaternion.identity);
 		// The removal effect is shown at 70% scale.
 		effect.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
 		Destroy(gameObject);

@@ -70,7 +70,7 @@ public class LaserBone : Enemy {
 
 	void FireThunder() {
 		this.laserSound.Play();
-		GameObject thunderEffect = Instantiate(laserEffectPrefab, transform.position, Quaternion.AngleAxis(aimBar.Degree - 90, Vector3.forward)) as GameObject;
+		GameObject thunderEffect = Instantiate(laserEffectPrefab, transform.position, Quaternion.AngleAxis(aimBar.Degree - 90, Vector3.forward));
 		Destroy(thunderEffect, 0.15f);
 	}
 }

@@ -201,7 +201,7 @@ public class Stage : MonoBehaviour
                 return pixelTileType;
         }
 
-        return (byte)0;
+        return 0;
     }
 
     public MapObject this[int x, int y]

@@ -133,7 +133,7 @@ public class StageCommonController : MonoBehaviour
                         cursorState = CursorState.Pressing;
                         holdingElapsed = 0;
 
-                        firstPressedCursorPosition = Camera.main.ScreenToWorldPoint((Vector3)touch.position) - Camera.main.transform.position;
+                        firstPressedCursorPosition = Camera.main.ScreenToWorldPoint(touch.position) - Camera.main.transform.position;
                         firstPressedPlayerShipPosition = playerShipScript.transform.position;
                     }
 
