@@ -91,8 +91,8 @@ public class BossSnowman : Enemy {
 		float deltaY = snowBallCreateY - this.playerShip.transform.position.y;
 		// Angle of the fall direction measured from vertical, used so a ball dropped at this x
 		// drifts onto the ship's current position.
-		float degree = Mathf.PI / 2 - Mathf.Atan2(-this.snowBallVelocity.y, -this.snowBallVelocity.x);
-		float x = this.playerShip.transform.position.x + deltaY * Mathf.Tan(degree);
+		float radian = Mathf.PI / 2 - Mathf.Atan2(-this.snowBallVelocity.y, -this.snowBallVelocity.x);
+		float x = this.playerShip.transform.position.x + deltaY * Mathf.Tan(radian);
 		PlaceSnowBall(x, snowBallCreateY, this.snowBallVelocity);
 	}
 

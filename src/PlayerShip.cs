@@ -75,8 +75,8 @@ public class PlayerShip : MonoBehaviour
                 else
                 {
                     // Blinks in a 0.2 s cycle: full opacity for the second half, 0.6 for the
-                    // first. It reuses the 0.1 constant as the split point.
-                    float alpha = ((invulnerableElapsed % 0.2f) > thrustSmogPowerRatio) ? 1f : 0.6f;
+                    // first.
+                    float alpha = ((invulnerableElapsed % 0.2f) > 0.1f) ? 1f : 0.6f;
                     spriteRenderer.color = new Color(1f, 0.75f, 0.75f, alpha);
                 }
             }
@@ -102,7 +102,7 @@ public class PlayerShip : MonoBehaviour
         var vx = Mathf.Sign(vector.x) * Mathf.Sqrt(2 * acceleration * Mathf.Abs(vector.x));
         // Any vx under 0.1, including every negative value, is clamped to 0, so the hold never
         // pushes left.
-        vx = (vx < thrustSmogPowerRatio) ? 0f : vx;
+        vx = (vx < 0.1f) ? 0f : vx;
         var vy = Mathf.Sign(vector.y) * Mathf.Sqrt(2 * acceleration * Mathf.Abs(vector.y));
         var requiredVelocity = new Vector2(vx, vy);
         var resultantVelocity = requiredVelocity - body.velocity;
@@ -161,10 +161,10 @@ public class PlayerShip : MonoBehaviour
 
         if (drawArrow)
         {
-            var rad = Mathf.Atan2(thrustPower.y, thrustPower.x) * Mathf.Rad2Deg;
+            var degree = Mathf.Atan2(thrustPower.y, thrustPower.x) * Mathf.Rad2Deg;
             var magnitude = thrustPower.magnitude;
             accelerationArrow.Visible = (magnitude > 0) ? true : false;
-            accelerationArrow.Draw(transform.position, rad, magnitude * 0.75f);
+            accelerationArrow.Draw(transform.position, degree, magnitude * 0.75f);
             // A zero thrust only hides the arrow; the ship gets no force and no smog.
             if (magnitude <= 0)
             {

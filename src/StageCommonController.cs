@@ -188,8 +188,8 @@ public class StageCommonController : MonoBehaviour
         {
             PlayerMissile missile = missiles[i];
             // A false result from ControlTo means the missile is finished and is destroyed here.
-            bool enemyHitted = missile.ControlTo(enemies);
-            if (!enemyHitted)
+            bool isFlying = missile.ControlTo(enemies);
+            if (!isFlying)
             {
                 Destroy(missile.gameObject);
                 missiles.RemoveAt(i);
