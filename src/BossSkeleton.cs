@@ -81,7 +81,7 @@ public class BossSkeleton : Enemy {
 			skeleton.stageController = this.stageController;
 			skeleton.removeEffectPrefab = this.removeEffectPrefab;
 			skeleton.playerShip = this.playerShip;
-			skeleton.DeadFadeOutTime = 2.5f;
+			skeleton.DeadFadeOutTime = Constant.Stage.BossDeadFadeSeconds;
 			// The boss sprite is hidden and its body follows the spawned skeleton instead.
 			GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0);
 			this.stageController.AddEnemy(skeleton);

@@ -69,7 +69,7 @@ public class BossStageController : MonoBehaviour, IStageController
         playerShipScript.stageController = this;
 
         // The boss stage sets no enemy stageController and does not reset the DataHolder counters.
-        playerLife.Value = 10;
+        playerLife.Value = Constant.Stage.PlayerLifeMax;
 
         foreach (var enemy in enemies)
         {
@@ -82,7 +82,7 @@ public class BossStageController : MonoBehaviour, IStageController
             boss = enemies[0];
         }
 
-        boss.DeadFadeOutTime = 2.5f;
+        boss.DeadFadeOutTime = Constant.Stage.BossDeadFadeSeconds;
         // Stored as float so the life-bar ratio below uses float division.
         maxBossLife = boss.HitPoint;
     }
@@ -196,7 +196,7 @@ public class BossStageController : MonoBehaviour, IStageController
     private IEnumerator GameOver()
     {
         // The scene changes only after the 0.25 s fade finishes.
-        yield return fadePanel.FadeOut(0.25f);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
         Scene.Change(Scene.SceneName.GameOver);
     }
 }

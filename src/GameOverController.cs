@@ -27,7 +27,7 @@ public class GameOverController : MonoBehaviour
     state = State.InputWaiting;
     countDownValue = countDownSeconds;
 
-    StartCoroutine(fadePanel.FadeIn(0.25f));
+    StartCoroutine(fadePanel.FadeIn(Constant.Scene.DefaultFadeSeconds));
   }
 
   private void Update()
@@ -80,14 +80,14 @@ public class GameOverController : MonoBehaviour
     yesAudio.Play();
     // Lets the yes sound play before the fade.
     yield return new WaitForSeconds(2f);
-    yield return fadePanel.FadeOut(0.25f);
+    yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
 
     Scene.PlayScenario(string.Empty);
   }
 
   private IEnumerator GiveUp()
   {
-    yield return fadePanel.FadeOut(0.25f);
+    yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
 
     Scene.Change(Scene.SceneName.Title);
   }

@@ -18,7 +18,7 @@ public class GameResultController : MonoBehaviour {
     void Start() {
         stageNameText.text = DataHolder.StageName; // ステージ名表示
         StartCoroutine(PlayJingle());    // アクセントジングルをFirstDelay秒後に鳴らす
-        StartCoroutine(fadePanel.FadeIn(0.25f));
+        StartCoroutine(fadePanel.FadeIn(Constant.Scene.DefaultFadeSeconds));
         StartCoroutine(ShowResult());
     }
 
@@ -44,8 +44,8 @@ public class GameResultController : MonoBehaviour {
         decideSound.Play();  // 決定音を鳴らす
 
         // The decide sound gets 0.25s before the fade begins.
-        yield return new WaitForSeconds(0.25f);
-        yield return fadePanel.FadeOut(0.25f);
+        yield return new WaitForSeconds(Constant.Scene.DecideWaitSeconds);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
 
         ScenarioPlayer.PlayNextScenario();
     }
@@ -56,7 +56,7 @@ public class GameResultController : MonoBehaviour {
     }
 
     IEnumerator BackToTitle() {
-        yield return fadePanel.FadeOut(0.25f);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
         Scene.Change(Scene.SceneName.Title);
     }
 

@@ -47,7 +47,7 @@ public class NormalStageController : MonoBehaviour, IStageController
         playerShipScript = playerShip.GetComponent<PlayerShip>();
         playerShipScript.stageController = this;
 
-        playerLife.Value = 10;
+        playerLife.Value = Constant.Stage.PlayerLifeMax;
         leftTime.Seconds = 120;
 
         foreach (var enemy in enemies)
@@ -113,7 +113,7 @@ public class NormalStageController : MonoBehaviour, IStageController
         }
 
         // check time highlight
-        if (leftTime.Seconds <= 20f)
+        if (leftTime.Seconds <= Constant.Stage.TimeoutAlertSeconds)
         {
             // Runs every frame from 20 s down.
             leftTime.Hightlight();
@@ -168,7 +168,7 @@ public class NormalStageController : MonoBehaviour, IStageController
 
     private IEnumerator GameOver()
     {
-        yield return fadePanel.FadeOut(0.25f);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
         Scene.Change(Scene.SceneName.GameOver);
     }
 

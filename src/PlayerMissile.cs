@@ -39,7 +39,7 @@ public class PlayerMissile : MonoBehaviour
         elapsedFlySeconds += Time.deltaTime;
 
         // After 3 s of flight the missile explodes by itself.
-        if (elapsedFlySeconds >= 3f)
+        if (elapsedFlySeconds >= Constant.Stage.PlayerMissileFlySeconds)
         {
             isTriggered = true;
         }

@@ -240,7 +240,7 @@ public class PlayerShip : MonoBehaviour
         if (collision.gameObject.tag == "Spike")
         {
             // spike damage
-            stageController.DamageToPlayerShip(3);
+            stageController.DamageToPlayerShip(Constant.Stage.SpikeDamage);
 
             var spikeBlock = collision.gameObject.GetComponent<SpikedBlock>();
             if (spikeBlock != null)

@@ -529,9 +529,9 @@ public class ScenarioPlayer : MonoBehaviour
     {
         // The 1.5 s music fade runs in the background, so the effect lasts about 1.75 s.
         StopMusic(1.5f);
-        yield return fadePanel.FadeOut(0.25f);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
         doorSound.Play();
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(Constant.Stage.DoorSoundPlaySeconds);
     }
 
     // nameに遷移先のシナリオ名を渡す

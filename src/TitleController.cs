@@ -51,7 +51,7 @@ public class TitleController : MonoBehaviour
         music.Play();
         // The music starts, then fades to volume 0.25 over 1.5 s.
         StartCoroutine(Audio.FadeInMusic(music, 1.5f, 0.25f));
-        StartCoroutine(fadePanel.FadeIn(0.25f));
+        StartCoroutine(fadePanel.FadeIn(Constant.Scene.DefaultFadeSeconds));
         StartCoroutine(DoFidgetingMiku());
     }
 
@@ -258,10 +258,10 @@ public class TitleController : MonoBehaviour
     IEnumerator ChangeScene(string name)
     {
         decideSound.Play();
-        yield return new WaitForSeconds(0.25f);
+        yield return new WaitForSeconds(Constant.Scene.DecideWaitSeconds);
         // The 0.25 s sound delay and the 0.25 s fade run in order, while the 0.5 s music fade runs
         // alongside.
-        yield return fadePanel.FadeOut(0.25f);
+        yield return fadePanel.FadeOut(Constant.Scene.DefaultFadeSeconds);
 
         Scene.PlayScenario(name);
     }
