@@ -125,24 +125,20 @@ public class Stage : MonoBehaviour
             { MapObject.BossSkeleton, enemyPrefabs.Prefab(Enemy.Name.BossSkeleton) },
         };
 
-        int width  = Width;
-        int height = Height;
         // Centres the grid on the origin using the height for both axes, so x is only centred when
         // the texture is square. Example: height 20 gives zeroY = -9.5, so row 0 sits at y =
         // -4.75.
-        float zeroY = -(height / 2) + 0.5f;
+        float zeroY = -(Height / 2) + 0.5f;
         float zeroX = zeroY;
-        float minScreenX = zeroX;
-        float minScreenY = zeroY;
         // PlaceRect is in world units, half a unit per cell; it is the area the player ship is
         // checked against.
-        PlaceRect = new Rect(minScreenX * 0.5f, minScreenY * 0.5f, width * 0.5f, height * 0.5f);
+        PlaceRect = new Rect(zeroX * 0.5f, zeroY * 0.5f, Width * 0.5f, Height * 0.5f);
 
         blocksParent = new GameObject("Blocks");
         List<Enemy> enemies = new List<Enemy>();
-        for (int row = 0; row < height; row++)
+        for (int row = 0; row < Height; row++)
         {
-            for (int col = 0; col < width; col++)
+            for (int col = 0; col < Width; col++)
             {
                 MapObject mapObject = this[col, row];
 

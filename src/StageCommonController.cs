@@ -25,7 +25,7 @@ public class StageCommonController : MonoBehaviour
     /// <summary>
     /// Compared against sqrMagnitude, so this is about 0.1 world units of cursor drift.
     /// </summary>
-    private const float HoldPositionStartThreshold = 0.010000001f;
+    private const float HoldPositionStartThreshold = 0.1f * 0.1f;
     private const float HoldPositionStartSeconds = 0.25f;
     private Goal goalScript;
 

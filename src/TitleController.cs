@@ -49,7 +49,7 @@ public class TitleController : MonoBehaviour
         PlaceMenu(DataHolder.ClearedStageNumber);
         MenuVisible = false;
         music.Play();
-        // The music starts, then fades to volume 0.25 over 1.5 s.
+        // The music starts at a quarter of its volume and rises to full over 1.5 s.
         StartCoroutine(Audio.FadeInMusic(music, 1.5f, 0.25f));
         StartCoroutine(fadePanel.FadeIn(Constant.Scene.DefaultFadeSeconds));
         StartCoroutine(DoFidgetingMiku());
@@ -175,8 +175,7 @@ public class TitleController : MonoBehaviour
         if (clearedStageNumber < 0)
         {
             // すでにクリアしているステージが無い
-            var scenarioName = "prologue";
-            AddButton(scenarioName, "ゲーム開始");
+            AddButton("prologue", "ゲーム開始");
             placedButtonCount++;
         }
         else
